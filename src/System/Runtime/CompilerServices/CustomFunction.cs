@@ -48,3 +48,69 @@ namespace System.Runtime.CompilerServices
         }
     }
 }
+
+namespace CustomFunctions
+{
+    using CustomFunctions.SMathFunctions;
+
+    /// <summary>
+    /// The plug-in class that the host creates: it lists the functions and hands each call to the
+    /// function class that takes it.
+    /// </summary>
+    public class CustomFunction : IPluginHandleEvaluation, IPluginLowLevelEvaluation, IPluginLowLevelEvaluationFast
+    {
+        public TermInfo[] GetTermsHandled(SessionProfile sessionProfile)
+        {
+            return new TermInfo[]
+            {
+                Percentage.GetTermInfo(),
+                permil.GetTermInfo(),
+                MatrixToSystem.GetTermInfo(),
+                FirstSystemToMatrix.GetTermInfo(),
+                SystemToMatrix.GetTermInfo(),
+                InterpBilinear.GetTermInfo(),
+                TEST.GetTermInfo()
+            };
+        }
+
+        public bool ExpressionEvaluation(Term root, Term[][] args, ref Store context, ref Term[] result)
+        {
+            if (Percentage.IsSupport(root))
+            {
+                return Percentage.ExpressionEvaluation(root, args, ref context, ref result);
+            }
+            if (permil.IsSupport(root))
+            {
+                return permil.ExpressionEvaluation(root, args, ref context, ref result);
+            }
+            if (MatrixToSystem.IsSupport(root))
+            {
+                return MatrixToSystem.ExpressionEvaluation(root, args, ref context, ref result);
+            }
+            if (FirstSystemToMatrix.IsSupport(root))
+            {
+                return FirstSystemToMatrix.ExpressionEvaluation(root, args, ref context, ref result);
+            }
+            if (SystemToMatrix.IsSupport(root))
+            {
+                return SystemToMatrix.ExpressionEvaluation(root, args, ref context, ref result);
+            }
+            // CF_TEST takes one argument, as its TermInfo declares; TEST.IsSupport is only its
+            // extra check.
+            if ((root.ArgsCount == 1 && root.Text == TEST.SMathFunctionName) || TEST.IsSupport(root))
+            {
+                return TEST.ExpressionEvaluation(root, args, ref context, ref result);
+            }
+            return false;
+        }
+
+        public bool NumericEvaluation(Term value, TNumber[] args, ref TNumber result)
+        {
+            if (InterpBilinear.IsSupport(value))
+            {
+                return InterpBilinear.NumericEvaluation(value, args, ref result);
+            }
+            return false;
+        }
+    }
+}
