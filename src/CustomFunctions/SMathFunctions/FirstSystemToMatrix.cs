@@ -63,13 +63,13 @@ namespace CustomFunctions.SMathFunctions
         {
             var list = new Stack<Term>();
             var i = variable.Length - 1;
-            // The flag f stops the conversion after the first system, so later ones are copied
+            // The converted flag stops the conversion after the first system, so later ones are copied
             // unchanged.
-            var f = false;
+            var converted = false;
             while (i > -1)
             {
                 //連立方程式の場合
-                if (f == false && variable[i].Type == TermType.Function && variable[i].ArgsCount > 2 && variable[i].Text == Functions.Sys)
+                if (converted == false && variable[i].Type == TermType.Function && variable[i].ArgsCount > 2 && variable[i].Text == Functions.Sys)
                 {
                     if (variable[i].ArgsCount != 3 || store.Optimization != OptimizationType.Speed)
                     {
@@ -78,7 +78,7 @@ namespace CustomFunctions.SMathFunctions
                         list.Push(new Term(Functions.Mat, TermType.Function, variable[i].ArgsCount));
                         list.Push(new Term("1", TermType.Number, 0));
                         list.Push(new Term((variable[i].ArgsCount - 2).ToString(), TermType.Number, 0));
-                        f = true;
+                        converted = true;
                     }
                     // This skips the sys term and the two terms before it, which the pushes above
                     // replace.

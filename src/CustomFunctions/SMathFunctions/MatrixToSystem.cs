@@ -64,13 +64,13 @@ namespace CustomFunctions.SMathFunctions
         {
             var list = new Stack<Term>();
             var i = variable.Length - 1;
-            var f = false;
-            // The flag f limits the rewrite to one matrix: the first one met while scanning from
+            var converted = false;
+            // The converted flag limits the rewrite to one matrix: the first one met while scanning from
             // the end.
             while (i > -1)
             {
                 //行列の場合
-                if (f == false && variable[i].Type == TermType.Function && variable[i].ArgsCount > 2 && variable[i].Text == Functions.Mat)
+                if (converted == false && variable[i].Type == TermType.Function && variable[i].ArgsCount > 2 && variable[i].Text == Functions.Mat)
                 {
                     //mat(2, 2, 1, 3, 5, 8)
                     if (variable[i].ArgsCount != 3 || store.Optimization != OptimizationType.Speed)
@@ -82,7 +82,7 @@ namespace CustomFunctions.SMathFunctions
                         list.Push(new Term(Functions.Sys, TermType.Function, variable[i].ArgsCount));
                         list.Push(new Term("1", TermType.Number, 0));
                         list.Push(new Term((variable[i].ArgsCount - 2).ToString(), TermType.Number, 0));
-                        f = true;
+                        converted = true;
                     }
                     // This skips the mat term and the two size terms before it.
                     i -= 3;
