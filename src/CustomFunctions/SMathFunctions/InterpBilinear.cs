@@ -47,34 +47,34 @@ namespace CustomFunctions.SMathFunctions {
             // position in the header vectors.
             if (row.obj is TMatrix || row.obj is TSystem) { throw new GeneralException(Errors.ImproperArgument); }
             if (col.obj is TMatrix || col.obj is TSystem) { throw new GeneralException(Errors.ImproperArgument); }
-            int iLastRow, iLastCol;
+            int rowCount, colCount;
             if (rows != null && cols != null && vals != null) {
-                iLastRow = vals.unit.GetLength(0);
-                iLastCol = vals.unit.GetLength(1);
+                rowCount = vals.unit.GetLength(0);
+                colCount = vals.unit.GetLength(1);
                 // The row header vector runs along the matrix columns and the column header vector
                 // along its rows, so vals is indexed [column position, row position].
-                if (rows.unit.GetLength(1) != iLastCol || cols.unit.GetLength(0) != iLastRow) { throw new GeneralException(Errors.DimsNotEqual); }
+                if (rows.unit.GetLength(1) != colCount || cols.unit.GetLength(0) != rowCount) { throw new GeneralException(Errors.DimsNotEqual); }
             } else { throw new GeneralException(Errors.UnsupportedData); }
             // Binary search the rows and cols to find the correct indexes
-            int rowIndex = 0, colIndex = 0, right = iLastCol - 1;
+            int rowIndex = 0, colIndex = 0, right = colCount - 1;
             // Direction is taken from the first two headers only, so each header vector must be
             // strictly monotonic and hold at least two entries, or the indexing below fails.
             bool isRowAsc = rows[0, 1] > rows[0, 0];
-            double value1 = row.obj.ToDouble();
+            double rowValue = row.obj.ToDouble();
             // The search keeps rowIndex and right as a bracketing pair until they are adjacent, so
             // rowIndex+1 is always a valid index. A lookup value outside the header range stops at
             // the first or last interval and the result is extrapolated from it.
             while (right - rowIndex > 1) {
                 int mid = (rowIndex + right) / 2;
-                if (BinaryComparer(value1, rows[0, mid].obj.ToDouble(), isRowAsc)) { right = mid; } else { rowIndex = mid; }
+                if (BinaryComparer(rowValue, rows[0, mid].obj.ToDouble(), isRowAsc)) { right = mid; } else { rowIndex = mid; }
             }
             // The column vector is searched the same way, along its rows.
-            right = iLastRow - 1;
+            right = rowCount - 1;
             bool isColAsc = cols[1, 0] > cols[0, 0];
-            double value2 = col.obj.ToDouble();
+            double colValue = col.obj.ToDouble();
             while (right - colIndex > 1) {
                 int mid = (colIndex + right) / 2;
-                if (BinaryComparer(value2, cols[mid, 0].obj.ToDouble(), isColAsc)) { right = mid; } else { colIndex = mid; }
+                if (BinaryComparer(colValue, cols[mid, 0].obj.ToDouble(), isColAsc)) { right = mid; } else { colIndex = mid; }
             }
             // Perform bilinear interpolation
             TNumber dri = rows[0, rowIndex + 1] - rows[0, rowIndex];
