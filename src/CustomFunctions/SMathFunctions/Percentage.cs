@@ -23,7 +23,7 @@ namespace CustomFunctions.SMathFunctions
         public static TermInfo GetTermInfo()
         {
             // TermInfo constructor
-            TermInfo inf = new TermInfo
+            return new TermInfo
             (
                 name: SMathFunctionName,
                 type: TermType.Function,
@@ -35,8 +35,6 @@ namespace CustomFunctions.SMathFunctions
                     new ArgumentInfo(ArgumentSections.Generic, true),
                 }
             );
-
-            return inf;
         }
 
         /// <summary>

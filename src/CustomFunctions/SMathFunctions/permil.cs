@@ -19,7 +19,7 @@ namespace CustomFunctions.SMathFunctions
         public static TermInfo GetTermInfo()
         {
             // TermInfo constructor
-            TermInfo inf = new TermInfo
+            return new TermInfo
             (
                 name: SMathFunctionName,
                 type: TermType.Function,
@@ -31,8 +31,6 @@ namespace CustomFunctions.SMathFunctions
                     new ArgumentInfo(ArgumentSections.Generic, true),
                 }
             );
-
-            return inf;
         }
 
         /// <summary>
